@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 
+using Newtonsoft.Json;
+using Reskin.Soundboard.Core.Enums;
 using Reskin.Soundboard.Core.Extensions;
 using Reskin.Soundboard.Core.Helpers;
 using Reskin.Soundboard.Core.Model;
@@ -15,6 +18,24 @@ namespace Reskin.Soundboard.Core.Data
     /// </summary>
     public class DataContainer
     {
+        /// <summary>
+        /// The soundboard's buttons ship inside the assembly as Buttons.json and are read once.
+        /// </summary>
+        private static readonly Lazy<List<ButtonModel>> _buttons = new Lazy<List<ButtonModel>>(() =>
+        {
+            using (var stream = typeof(DataContainer).Assembly.GetManifestResourceStream("Reskin.Soundboard.Core.Data.Buttons.json"))
+            using (var reader = new StreamReader(stream))
+            {
+                return JsonConvert.DeserializeObject<List<ButtonModel>>(reader.ReadToEnd());
+            }
+        });
+
+        /// <summary>
+        /// All gives every button; any other category gives only its own.
+        /// </summary>
+        public static List<ButtonModel> GetButtonsByCategories(SoundCategoryEnum category) =>
+            _buttons.Value.Where(b => category == SoundCategoryEnum.All || b.Category == category).ToList();
+
         public static List<VideoThumbModel> GetAllVideoThumbs() =>
             GlobalContainer.Videos;
 

@@ -254,7 +254,7 @@ namespace Reskin.Soundboard.Core.Pages
         {
             // This subscription is paired with the Unsubscribe in OnDisappearing, so repeated
             // appearances do not stack handlers.
-            MessagingCenter.Subscribe<AppPage>(this, nameof(SettingsResponse.RemoveAdsPurchased), (sender) =>
+            MessagingCenter.Subscribe<AppPage>(this, nameof(GlobalContainer.RemoveAdsPurchased), (sender) =>
             {
                 MakeUIChangesDependingOnPurchase();
             });
@@ -266,7 +266,7 @@ namespace Reskin.Soundboard.Core.Pages
 
         protected override void OnDisappearing()
         {
-            MessagingCenter.Unsubscribe<AppPage>(this, nameof(SettingsResponse.RemoveAdsPurchased));
+            MessagingCenter.Unsubscribe<AppPage>(this, nameof(GlobalContainer.RemoveAdsPurchased));
             base.OnDisappearing();
         }
 

@@ -8,6 +8,7 @@ using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 using NavigationPage = Xamarin.Forms.NavigationPage;
+using MasterDetailPage = Xamarin.Forms.MasterDetailPage;
 
 namespace Reskin.Soundboard.Core.Pages
 {

@@ -6,7 +6,6 @@ using Reskin.Soundboard.Core.Model;
 using Reskin.Soundboard.Core.Resources;
 using Reskin.Soundboard.Core.Services.Firebase;
 using Reskin.Soundboard.Core.Services.Permissions;
-using Reskin.Soundboard.Core.Services.Purchase;
 using Reskin.Soundboard.Core.Services.Ringtone;
 using Reskin.Soundboard.Core.ViewModels;
 using Reskin.Soundboard.Core.Views;
@@ -112,7 +111,7 @@ namespace Reskin.Soundboard.Core.Pages
                     // option is offered, so only Cancel or favourites can match there.
                     if (action == AppResource.AddToFavoritesText)
                     {
-                        DataContainer.AddToFavorites(button.Id);
+                        DataContainer.AddToFavorites(Convert.ToInt32(button.Id));
                         Firebase.LogEvent(button.SoundName, "AddedToFavorites", string.Empty);
                     }
                     else if (action == "Cancel")

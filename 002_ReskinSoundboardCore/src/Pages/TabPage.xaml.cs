@@ -223,7 +223,7 @@ namespace Reskin.Soundboard.Core.Pages
             }
 
             // This counter is global, so taps from every tab add to the same count.
-            GlobalContainer.TapCount++;
+            GlobalContainer.WatchedVideoCount++;
 
             var settings = SettingsHelper.GetAppSettings();
 
@@ -233,7 +233,7 @@ namespace Reskin.Soundboard.Core.Pages
             var interstitialCountIndex = new Random().Next(0, settings.AdMobInterstitialRandomTapCount.Length);
             var interstitialShowTapCount = settings.AdMobInterstitialRandomTapCount[interstitialCountIndex];
 
-            if (GlobalContainer.TapCount >= interstitialShowTapCount)
+            if (GlobalContainer.WatchedVideoCount >= interstitialShowTapCount)
             {
                 if (CrossMTAdmob.Current.IsInterstitialLoaded())
                 {
@@ -241,7 +241,7 @@ namespace Reskin.Soundboard.Core.Pages
                     
                     // The counter resets only when an ad is actually shown. If none is loaded yet,
                     // the count keeps growing and the first tap after loading shows it.
-                    GlobalContainer.TapCount = 0;
+                    GlobalContainer.WatchedVideoCount = 0;
                 }
             }
         }

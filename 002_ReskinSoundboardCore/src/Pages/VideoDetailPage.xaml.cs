@@ -1,5 +1,6 @@
 using MarcTron.Plugin;
 using Plugin.DeviceOrientation;
+using Plugin.DeviceOrientation.Abstractions;
 using Plugin.Settings;
 using Reskin.Soundboard.Core.Helpers;
 using Reskin.Soundboard.Core.Resources;

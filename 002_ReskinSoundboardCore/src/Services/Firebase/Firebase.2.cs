@@ -8,16 +8,11 @@ namespace Reskin.Soundboard.Core.Services.Firebase
     /// Sends errors to whichever ICrashlytics implementation DependencyService resolves on each
     /// call.
     /// </summary>
-    public class Firebase
+    public partial class Firebase
     {
         public static void LogError(string error)
         {
             DependencyService.Get<ICrashlytics>().RecordError(error);
-        }
-
-        public static void LogError(Exception ex)
-        {
-            DependencyService.Get<ICrashlytics>().RecordError(ex);
         }
     }
 }

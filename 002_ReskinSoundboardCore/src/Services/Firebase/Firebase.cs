@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace Reskin.Soundboard.Core.Services.Firebase
 {
-    public class Firebase
+    public partial class Firebase
     {
         /// <summary>
         /// Each call resolves the platform implementation through DependencyService; the platform
