@@ -25,6 +25,8 @@ namespace Reskin.Soundboard.Core.Views.CategoryTreeViewModule
                 }
             });
 
+            // A parent's plus or minus icon needs its children, which are added after IsExpanded.
+            this.Children.CollectionChanged += (sender, e) => this.SetIcon();
         }
 
         private string _Title = string.Empty;
