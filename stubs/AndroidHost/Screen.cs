@@ -5,6 +5,7 @@
 // plain text; each video player on a shown page gets its native player.
 using System.Collections;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using System.Text;
 using Reskin.Soundboard.Core.CustomControls.VideoPlayer;
 using Xamarin.Forms;
@@ -16,8 +17,8 @@ namespace AndroidHost
     public static class Screen
     {
         private static readonly object Subscriber = new object();
-        private static readonly HashSet<Page> Hooked = new HashSet<Page>();
-        private static readonly Dictionary<Page, string> LastRender = new Dictionary<Page, string>();
+        private static readonly ConditionalWeakTable<Page, object> Hooked = new ConditionalWeakTable<Page, object>();
+        private static readonly ConditionalWeakTable<Page, string> LastRender = new ConditionalWeakTable<Page, string>();
 
         public static TextWriter Output { get; set; } = Console.Out;
 
@@ -75,7 +76,7 @@ namespace AndroidHost
             }
             page.SendAppearing();
 
-            if (Hooked.Add(page))
+            if (Hooked.TryAdd(page, null))
             {
                 page.PropertyChanging += OnPagePropertyChanging;
                 page.PropertyChanged += OnPagePropertyChanged;
@@ -130,7 +131,7 @@ namespace AndroidHost
                 }
                 if (!LastRender.TryGetValue(page, out var last) || last != render)
                 {
-                    LastRender[page] = render;
+                    LastRender.AddOrUpdate(page, render);
                     Print(render);
                 }
             }
@@ -159,14 +160,39 @@ namespace AndroidHost
         public static List<string> Rows(ListView listView)
         {
             var rows = new List<string>();
-            foreach (var item in (listView.ItemsSource as IEnumerable)?.Cast<object>().ToList() ?? new List<object>())
-            {
-                var cell = (ViewCell)listView.ItemTemplate.CreateContent();
-                cell.BindingContext = item;
+            foreach (var cell in Cells(listView))
                 rows.Add(string.Join(" | ", Lines(cell.View)));
-            }
             return rows;
         }
+
+        /// <summary>
+        /// The list's cells, made from its item template as the platform's list makes them.
+        /// </summary>
+        public static List<ViewCell> Cells(ListView listView)
+        {
+            var cells = ((ITemplatedItemsView<Cell>)listView).TemplatedItems;
+            return Enumerable.Range(0, cells.Count).Select(i => (ViewCell)cells[i]).ToList();
+        }
+
+        /// <summary>
+        /// Scrolls the list to its end: its last row appears.
+        /// </summary>
+        public static void ScrollToEnd(ListView listView) => listView.SendCellAppearing(Cells(listView).Last());
+
+        /// <summary>
+        /// A finger taps the view: its tap gestures fire.
+        /// </summary>
+        public static void Tap(View view)
+        {
+            foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
+                tap.SendTapped(view);
+        }
+
+        /// <summary>
+        /// The views on the page or in the view, depth first.
+        /// </summary>
+        public static IEnumerable<Element> Descendants(Element element) =>
+            ((IElementController)element).LogicalChildren.SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
         private static IEnumerable<string> Lines(Element element)
         {
@@ -219,9 +245,6 @@ namespace AndroidHost
         }
 
         private static string ImageFile(ImageSource source) => (source as FileImageSource)?.File;
-
-        private static IEnumerable<Element> Descendants(Element element) =>
-            ((IElementController)element).LogicalChildren.SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
         private static IEnumerable<Page> InnerPages(Page page)
         {

@@ -21,6 +21,12 @@ namespace LiveCamApi
             _data = JsonNode.Parse(File.ReadAllText(dataFile)).AsObject();
         }
 
+        /// <summary>
+        /// What it serves: project, settings, categories and liveCamData; a change is served from
+        /// the next call on.
+        /// </summary>
+        public JsonObject Data => _data;
+
         public string Project => (string)_data["project"];
 
         public JsonArray Cams => _data["liveCamData"].AsArray();

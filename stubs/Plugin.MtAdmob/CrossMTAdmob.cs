@@ -8,7 +8,7 @@ namespace MarcTron.Plugin
 {
     public static class CrossMTAdmob
     {
-        public static MTAdmob Current { get; } = new MTAdmob();
+        public static MTAdmob Current { get; set; } = new MTAdmob();
     }
 
     public class MTAdmob

@@ -10,7 +10,7 @@ namespace Plugin.Connectivity
 {
     public static class CrossConnectivity
     {
-        public static Connectivity Current { get; } = new Connectivity();
+        public static Connectivity Current { get; set; } = new Connectivity();
     }
 
     public class Connectivity

@@ -6,7 +6,7 @@ namespace Plugin.DeviceOrientation
 {
     public static class CrossDeviceOrientation
     {
-        public static DeviceOrientationStandIn Current { get; } = new DeviceOrientationStandIn();
+        public static DeviceOrientationStandIn Current { get; set; } = new DeviceOrientationStandIn();
     }
 
     public class DeviceOrientationStandIn

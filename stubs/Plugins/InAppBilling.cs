@@ -9,7 +9,7 @@ namespace Plugin.InAppBilling
 {
     public static class CrossInAppBilling
     {
-        public static InAppBillingStandIn Current { get; } = new InAppBillingStandIn();
+        public static InAppBillingStandIn Current { get; set; } = new InAppBillingStandIn();
     }
 
     public class InAppBillingStandIn : IInAppBilling

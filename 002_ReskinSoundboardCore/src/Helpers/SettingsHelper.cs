@@ -34,7 +34,9 @@ namespace Reskin.Soundboard.Core.Helpers
                 // İnternet yoksa default datayı yükler.
                 if (ConnectivityHelper.IsConnectedToInternet())
                 {
-                    return await GetSettingsOnline();
+                    // GetSettingsOnline only returns the defaults when it fails, so they are kept
+                    // here for GetAppSettings.
+                    return _settings = await GetSettingsOnline();
                 }
                 else
                 {

@@ -22,7 +22,9 @@ namespace Reskin.Soundboard.Core.Views.CategoryTreeViewModule
                 return;
             }
 
-            myIcon.Source = treeNode.Icon;
+            // Bound again, since setting Source above drops the XAML binding, so the icon follows
+            // the node's plus and minus.
+            myIcon.SetBinding(Image.SourceProperty, nameof(CategoryTreeNode.Icon));
             base.OnBindingContextChanged();
         }
 
