@@ -27,7 +27,6 @@ namespace AndroidHost
             Device.Info = new HostDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
-            Screen.Attach();
         }
 
         private class PlatformServices : IPlatformServices
@@ -82,7 +81,7 @@ namespace AndroidHost
             public void QuitApplication() => Environment.Exit(0);
 
             public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) =>
-                new SizeRequest(new Size(widthConstraint, heightConstraint));
+                new SizeRequest(Size.Zero);
         }
 
         /// <summary>

@@ -44,6 +44,8 @@ namespace AndroidHost
 
         internal static void Attach()
         {
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(Subscriber, Page.AlertSignalName);
+            MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(Subscriber, Page.ActionSheetSignalName);
             MessagingCenter.Subscribe<Page, AlertArguments>(Subscriber, Page.AlertSignalName, (page, alert) =>
             {
                 Alerts.Add(alert);
@@ -68,6 +70,8 @@ namespace AndroidHost
                 return;
 
             page.IsPlatformEnabled = true;
+            foreach (var element in Descendants(page).OfType<VisualElement>())
+                element.IsPlatformEnabled = true;
             foreach (var player in Descendants(page).OfType<CustomVideoPlayer>().Where(p => p.NativePlayer == null))
             {
                 player.NativePlayer = new HostPlayer(player);
@@ -80,6 +84,7 @@ namespace AndroidHost
             {
                 page.PropertyChanging += OnPagePropertyChanging;
                 page.PropertyChanged += OnPagePropertyChanged;
+                page.DescendantAdded += OnDescendantAdded;
             }
 
             foreach (var inner in InnerPages(page))
@@ -269,6 +274,15 @@ namespace AndroidHost
             propertyName == "Master" || propertyName == "Detail" || propertyName == "CurrentPage"
                 ? sender.GetType().GetProperty(propertyName).GetValue(sender) as Page
                 : null;
+
+        /// <summary>
+        /// Each view that comes onto a shown page gets its native view.
+        /// </summary>
+        private static void OnDescendantAdded(object sender, ElementEventArgs e)
+        {
+            if (e.Element is VisualElement visual)
+                visual.IsPlatformEnabled = true;
+        }
 
         private static void OnPagePropertyChanging(object sender, Xamarin.Forms.PropertyChangingEventArgs e) =>
             Hide(PageIn(sender, e.PropertyName));

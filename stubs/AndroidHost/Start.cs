@@ -11,6 +11,7 @@ namespace AndroidHost
         public static async Task<AppPage> RunAsync()
         {
             AndroidPlatform.Init();
+            Screen.Attach();
             await SettingsHelper.InitializeSettings();
 
             var app = new AppPage();

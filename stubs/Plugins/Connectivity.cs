@@ -10,6 +10,11 @@ namespace Plugin.Connectivity
 {
     public static class CrossConnectivity
     {
+        static CrossConnectivity()
+        {
+            NetworkChange.NetworkAddressChanged += (sender, e) => Current.RaiseIfChanged();
+        }
+
         public static Connectivity Current { get; set; } = new Connectivity();
     }
 
@@ -23,7 +28,6 @@ namespace Plugin.Connectivity
         public Connectivity()
         {
             _wasConnected = IsConnected;
-            NetworkChange.NetworkAddressChanged += (sender, e) => RaiseIfChanged();
         }
 
         public bool IsConnected => !_airplaneMode && NetworkInterface.GetAllNetworkInterfaces().Any(n =>
@@ -42,7 +46,7 @@ namespace Plugin.Connectivity
             }
         }
 
-        private void RaiseIfChanged()
+        internal void RaiseIfChanged()
         {
             var isConnected = IsConnected;
             if (isConnected == _wasConnected)

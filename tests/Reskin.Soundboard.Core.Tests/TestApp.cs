@@ -76,9 +76,9 @@ namespace Reskin.Soundboard.Core.Tests
             Ringtone.Tones.Clear();
             Permissions.Granted.Clear();
             AndroidPlatform.OpenedUris.Clear();
-            // The old app's pages go, and with them their message subscriptions.
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
+            // The old app's process ends, and with it the pages' message subscriptions.
+            var clearSubscribers = typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance);
+            clearSubscribers.Invoke(clearSubscribers.IsStatic ? null : MessagingCenter.Instance, null);
 
             beforeStart?.Invoke();
             await Start.RunAsync();
@@ -88,8 +88,8 @@ namespace Reskin.Soundboard.Core.Tests
         /// Waits until the app has loaded the featured cams and the menu, as a user waits for them.
         /// </summary>
         public Task LoadedAsync() =>
-            Until(() => ListOf(Current)?.ItemsSource is System.Collections.IList rows && rows.Count > 0 &&
-                        Screen.Render(Menu).Contains("Privacy Policy"));
+            Settled(() => ListOf(Current)?.ItemsSource is System.Collections.IList rows && rows.Count > 0 &&
+                          Screen.Render(Menu).Contains("Privacy Policy"));
 
         /// <summary>
         /// Waits until what the user sees has come and the app has finished what it was doing, as a
