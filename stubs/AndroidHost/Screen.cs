@@ -122,23 +122,27 @@ namespace AndroidHost
         /// </summary>
         public static void Refresh()
         {
-            foreach (var page in VisiblePages(Application.Current.MainPage).ToList())
+            lock (LastRender)
+                foreach (var page in VisiblePages(Application.Current.MainPage).ToList())
+                    Refresh(page);
+        }
+
+        private static void Refresh(Page page)
+        {
+            string render;
+            try
             {
-                string render;
-                try
-                {
-                    render = Render(page);
-                }
-                catch (InvalidOperationException)
-                {
-                    // A list changed while it was read; the next refresh shows it.
-                    continue;
-                }
-                if (!LastRender.TryGetValue(page, out var last) || last != render)
-                {
-                    LastRender.AddOrUpdate(page, render);
-                    Print(render);
-                }
+                render = Render(page);
+            }
+            catch (Exception e) when (e is InvalidOperationException || e is ArgumentOutOfRangeException)
+            {
+                // A list changed while it was read; the next refresh shows it.
+                return;
+            }
+            if (!LastRender.TryGetValue(page, out var last) || last != render)
+            {
+                LastRender.AddOrUpdate(page, render);
+                Print(render);
             }
         }
 
