@@ -1,6 +1,7 @@
 // Stand-in for Xamarin.Forms' Android platform: the platform services Xamarin.Forms asks for
 // (main thread, timers, a ticker under which animations finish at once, opening addresses), the
 // device's info and idiom, and the system resources an Application reads. Nothing is drawn.
+using System.Collections.Concurrent;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -18,6 +19,12 @@ namespace AndroidHost
 
         private static bool _initialized;
 
+        /// <summary>
+        /// The app's main (UI) thread: pages, handlers and the continuations of their awaits run
+        /// there, one at a time.
+        /// </summary>
+        public static MainThread MainThread { get; } = new MainThread();
+
         public static void Init()
         {
             if (_initialized)
@@ -31,13 +38,13 @@ namespace AndroidHost
 
         private class PlatformServices : IPlatformServices
         {
-            public bool IsInvokeRequired => false;
+            public bool IsInvokeRequired => !MainThread.IsCurrent;
 
             public string RuntimePlatform => Device.Android;
 
             public OSAppTheme RequestedTheme => OSAppTheme.Light;
 
-            public void BeginInvokeOnMainThread(Action action) => action();
+            public void BeginInvokeOnMainThread(Action action) => MainThread.Post(_ => action(), null);
 
             public Ticker CreateTicker() => new InstantTicker();
 
@@ -71,12 +78,11 @@ namespace AndroidHost
             }
 
             public void StartTimer(TimeSpan interval, Func<bool> callback) =>
-                Task.Run(async () =>
+                Task.Delay(interval).ContinueWith(_ => MainThread.Post(state =>
                 {
-                    do
-                        await Task.Delay(interval);
-                    while (callback());
-                });
+                    if (callback())
+                        StartTimer(interval, callback);
+                }, null));
 
             public void QuitApplication() => Environment.Exit(0);
 
@@ -138,6 +144,51 @@ namespace AndroidHost
         private class SystemResourcesProvider : ISystemResourcesProvider
         {
             public IResourceDictionary GetSystemResources() => new ResourceDictionary();
+        }
+    }
+
+    /// <summary>
+    /// A single thread that runs what is posted to it in order, as Android's main looper does.
+    /// </summary>
+    public sealed class MainThread : SynchronizationContext
+    {
+        private readonly BlockingCollection<(SendOrPostCallback Callback, object State)> _queue =
+            new BlockingCollection<(SendOrPostCallback, object)>();
+        private readonly Thread _thread;
+
+        public MainThread()
+        {
+            _thread = new Thread(() =>
+            {
+                SetSynchronizationContext(this);
+                foreach (var (callback, state) in _queue.GetConsumingEnumerable())
+                    callback(state);
+            }) { IsBackground = true, Name = "main" };
+            _thread.Start();
+        }
+
+        public bool IsCurrent => Thread.CurrentThread == _thread;
+
+        public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
+
+        /// <summary>
+        /// Awaiting this goes on on the main thread.
+        /// </summary>
+        public SwitchAwaiter GetAwaiter() => new SwitchAwaiter(this);
+
+        public readonly struct SwitchAwaiter : System.Runtime.CompilerServices.INotifyCompletion
+        {
+            private readonly MainThread _mainThread;
+
+            public SwitchAwaiter(MainThread mainThread) => _mainThread = mainThread;
+
+            public bool IsCompleted => _mainThread.IsCurrent;
+
+            public void OnCompleted(Action continuation) => _mainThread.Post(_ => continuation(), null);
+
+            public void GetResult()
+            {
+            }
         }
     }
 }

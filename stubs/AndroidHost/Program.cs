@@ -3,8 +3,11 @@
 using AndroidHost;
 
 await Start.RunAsync();
-using var refresh = new Timer(_ => Screen.Refresh(), null, 0, 250);
-while (Console.ReadLine() != null)
+using var refresh = new Timer(_ => AndroidPlatform.MainThread.Post(state => Screen.Refresh(), null), null, 0, 250);
+await Task.Run(() =>
 {
-}
+    while (Console.ReadLine() != null)
+    {
+    }
+});
 Screen.Refresh();

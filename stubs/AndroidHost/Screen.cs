@@ -122,27 +122,14 @@ namespace AndroidHost
         /// </summary>
         public static void Refresh()
         {
-            lock (LastRender)
-                foreach (var page in VisiblePages(Application.Current.MainPage).ToList())
-                    Refresh(page);
-        }
-
-        private static void Refresh(Page page)
-        {
-            string render;
-            try
+            foreach (var page in VisiblePages(Application.Current.MainPage).ToList())
             {
-                render = Render(page);
-            }
-            catch (Exception e) when (e is InvalidOperationException || e is ArgumentOutOfRangeException)
-            {
-                // A list changed while it was read; the next refresh shows it.
-                return;
-            }
-            if (!LastRender.TryGetValue(page, out var last) || last != render)
-            {
-                LastRender.AddOrUpdate(page, render);
-                Print(render);
+                var render = Render(page);
+                if (!LastRender.TryGetValue(page, out var last) || last != render)
+                {
+                    LastRender.AddOrUpdate(page, render);
+                    Print(render);
+                }
             }
         }
 

@@ -11,6 +11,7 @@ namespace AndroidHost
         public static async Task<AppPage> RunAsync()
         {
             AndroidPlatform.Init();
+            await AndroidPlatform.MainThread;
             Screen.Attach();
             await SettingsHelper.InitializeSettings();
 

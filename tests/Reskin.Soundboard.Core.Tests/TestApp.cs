@@ -39,7 +39,13 @@ namespace Reskin.Soundboard.Core.Tests
 
         public Page Current => DetailNavigation.CurrentPage;
 
-        public static async Task<TestApp> StartAsync(Action<JsonObject> editData = null, Action beforeStart = null)
+        /// <summary>
+        /// Starts the app; the test goes on on the app's main thread, as a user's taps come in there.
+        /// </summary>
+        public static OnMainThread<TestApp> StartAsync(Action<JsonObject> editData = null, Action beforeStart = null) =>
+            new OnMainThread<TestApp>(StartCoreAsync(editData, beforeStart));
+
+        private static async Task<TestApp> StartCoreAsync(Action<JsonObject> editData, Action beforeStart)
         {
             var data = TestData.Create();
             editData?.Invoke(data);
@@ -58,6 +64,7 @@ namespace Reskin.Soundboard.Core.Tests
         /// </summary>
         public async Task RestartAsync(Action beforeStart = null)
         {
+            await AndroidPlatform.MainThread;
             CrossMTAdmob.Current = new MTAdmob();
             CrossConnectivity.Current = new Connectivity();
             CrossInAppBilling.Current = new InAppBillingStandIn();
@@ -124,6 +131,29 @@ namespace Reskin.Soundboard.Core.Tests
         public async ValueTask DisposeAsync()
         {
             await _web.StopAsync();
+        }
+    }
+
+    public readonly struct OnMainThread<T>
+    {
+        private readonly Task<T> _task;
+
+        public OnMainThread(Task<T> task) => _task = task;
+
+        public Awaiter GetAwaiter() => new Awaiter(_task);
+
+        public readonly struct Awaiter : System.Runtime.CompilerServices.INotifyCompletion
+        {
+            private readonly Task<T> _task;
+
+            public Awaiter(Task<T> task) => _task = task;
+
+            public bool IsCompleted => false;
+
+            public void OnCompleted(Action continuation) =>
+                _task.ContinueWith(_ => AndroidPlatform.MainThread.Post(state => continuation(), null));
+
+            public T GetResult() => _task.GetAwaiter().GetResult();
         }
     }
 
