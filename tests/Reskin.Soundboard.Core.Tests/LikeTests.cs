@@ -44,14 +44,12 @@ namespace Reskin.Soundboard.Core.Tests
         public async Task LikeFromCamPageHeart()
         {
             await using var app = await TestApp.StartAsync();
-            await app.LoadedAsync();
-            Screen.Tap(TestApp.ListOf(app.Current).CellOf("Park Cam 11").View.Tappables()[0]);
-            await TestApp.Until(() => app.Current is VideoDetailPage);
+            var page = await WatchTests.WatchAsync(app, "Park Cam 11");
 
-            Screen.Tap(app.Current.FindByName<Image>("favoriteButton"));
+            Screen.Tap(page.FindByName<Image>("favoriteButton"));
 
             await TestApp.Until(() => Toast.Messages.Contains(AppResource.LikeSuccessfulText));
-            Assert.Contains("(fullhearticondetail.png)", Screen.Render(app.Current));
+            Assert.Contains("(fullhearticondetail.png)", Screen.Render(page));
             Assert.Equal(12, ServedLikes(app, 11));
             Assert.True(DataContainer.IsVideoFavorited(11));
         }

@@ -13,7 +13,7 @@ namespace Reskin.Soundboard.Core.Tests
 {
     public class WatchTests
     {
-        private static async Task<VideoDetailPage> WatchAsync(TestApp app, string caption)
+        internal static async Task<VideoDetailPage> WatchAsync(TestApp app, string caption)
         {
             await app.LoadedAsync();
             Screen.Tap(TestApp.ListOf(app.Current).CellOf(caption).View.Tappables()[0]);

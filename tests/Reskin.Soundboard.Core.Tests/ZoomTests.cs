@@ -17,10 +17,8 @@ namespace Reskin.Soundboard.Core.Tests
         /// </summary>
         internal static async Task<PinchAndPanContainer> WatchAsync(TestApp app)
         {
-            await app.LoadedAsync();
-            Screen.Tap(TestApp.ListOf(app.Current).CellOf("Park Cam 12").View.Tappables()[0]);
-            await TestApp.Until(() => app.Current is VideoDetailPage);
-            var container = Screen.Descendants(app.Current).OfType<PinchAndPanContainer>().Single();
+            var page = await WatchTests.WatchAsync(app, "Park Cam 12");
+            var container = Screen.Descendants(page).OfType<PinchAndPanContainer>().Single();
             container.Layout(new Rectangle(0, 0, 360, 640));
             return container;
         }

@@ -67,8 +67,7 @@ namespace Reskin.Soundboard.Core.Views
                     MoveContentTo(translationX, translationY);
                     break;
                 case GestureStatus.Completed:
-                    _xOffset = Content.TranslationX;
-                    _yOffset = Content.TranslationY;
+                    KeepOffset();
                     break;
             }
         }
@@ -84,8 +83,7 @@ namespace Reskin.Soundboard.Core.Views
                     MoveContentTo(_xOffset + e.TotalX, _yOffset + e.TotalY);
                     break;
                 case GestureStatus.Completed:
-                    _xOffset = Content.TranslationX;
-                    _yOffset = Content.TranslationY;
+                    KeepOffset();
                     break;
             }
         }
@@ -94,6 +92,12 @@ namespace Reskin.Soundboard.Core.Views
         {
             Content.TranslationX = x.Clamp(-Content.Width * (Content.Scale - 1), 0);
             Content.TranslationY = y.Clamp(-Content.Height * (Content.Scale - 1), 0);
+        }
+
+        private void KeepOffset()
+        {
+            _xOffset = Content.TranslationX;
+            _yOffset = Content.TranslationY;
         }
 
         private bool TrySpendZoomCredit()
