@@ -20,8 +20,6 @@ namespace AndroidHost
         private static readonly ConditionalWeakTable<Page, object> Hooked = new ConditionalWeakTable<Page, object>();
         private static readonly ConditionalWeakTable<Page, string> LastRender = new ConditionalWeakTable<Page, string>();
 
-        public static TextWriter Output { get; set; } = Console.Out;
-
         public static List<AlertArguments> Alerts { get; } = new List<AlertArguments>();
 
         public static List<ActionSheetArguments> ActionSheets { get; } = new List<ActionSheetArguments>();
@@ -36,11 +34,7 @@ namespace AndroidHost
         /// </summary>
         public static string NextActionSheetAnswer { get; set; }
 
-        public static void Print(string text)
-        {
-            lock (Output)
-                Output.WriteLine(text);
-        }
+        public static void Print(string text) => Console.WriteLine(text);
 
         internal static void Attach()
         {
