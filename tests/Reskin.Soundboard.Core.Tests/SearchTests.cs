@@ -40,7 +40,7 @@ namespace Reskin.Soundboard.Core.Tests
 
             Assert.Equal(new[] { "Çamlıca Tower" }, Found(page, "ÇAMLI"));
             Assert.Equal(new[] { "Çamlıca Tower" }, Found(page, "ha"));
-            Assert.Equal(13, Found(page, "parks").Count);
+            Assert.Equal(13, Found(page, "Parks").Count);
 
             Assert.Empty(Found(page, "zzz"));
             Assert.Contains(AppResource.SearchInfoText, Screen.Render(page));

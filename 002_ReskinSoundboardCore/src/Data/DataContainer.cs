@@ -168,7 +168,7 @@ namespace Reskin.Soundboard.Core.Data
                 .OrderBy(v => v.Caption)
                 .ToList();
 
-            var categoryCams = SearchCamsByCategory(searchText);
+            var categoryCams = SearchCamsByCategory(safeSearchText);
 
             // Union drops videos found by both caption and category, keeping caption-sorted
             // matches first.
@@ -194,7 +194,6 @@ namespace Reskin.Soundboard.Core.Data
             }
 
             var categoryList = new List<CategoryModel>();
-            // Unlike captions, the raw search text is used here, not its SafeText form.
             var categories = GlobalContainer.Categories.Where(c => c.Name.SafeText().AnyWordStartsWith(searchText) || c.Name.SafeText().StartsWith(searchText)).ToList();
 
             foreach (var category in categories)
