@@ -78,6 +78,25 @@ namespace Reskin.Soundboard.Core.Tests
         }
 
         [Fact]
+        public async Task ListLeftForAnotherLetsItsViewModelsGo()
+        {
+            await using var app = await TestApp.StartAsync();
+            await app.LoadedAsync();
+            var featured = ViewModelsOf(app.Current);
+
+            app.TapMenu("Parks");
+            app.TapMenu("City Parks");
+            await TestApp.Settled(() => app.Current is VideoListPage page && Screen.Rows(TestApp.ListOf(page)).Count == 10);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+
+            Assert.DoesNotContain(featured, v => v.IsAlive);
+        }
+
+        private static List<WeakReference> ViewModelsOf(Page page) =>
+            ((System.Collections.IList)TestApp.ListOf(page).ItemsSource).Cast<object>().Select(v => new WeakReference(v)).ToList();
+
+        [Fact]
         public async Task CaptionsFollowTheDeviceLanguage()
         {
             var culture = CultureInfo.CurrentUICulture;

@@ -19,6 +19,24 @@ namespace Reskin.Soundboard.Core.Helpers
         public delegate void ZoomCreditsChangedEvent();
         public static event ZoomCreditsChangedEvent ZoomCreditsChanged;
 
+        /// <summary>
+        /// Calls onChanged with the listener on each change. The static event holds the listener
+        /// only weakly, so a page or list that lets it go lets it be collected; the handler of a
+        /// collected listener removes itself on the next change.
+        /// </summary>
+        public static void ListenToZoomCreditsChanged<T>(T listener, Action<T> onChanged) where T : class
+        {
+            var weakListener = new WeakReference<T>(listener);
+            ZoomCreditsChangedEvent handler = null;
+            handler = () => {
+                if (weakListener.TryGetTarget(out var target))
+                    onChanged(target);
+                else
+                    ZoomCreditsChanged -= handler;
+            };
+            ZoomCreditsChanged += handler;
+        }
+
         #endregion
 
         #region Properties

@@ -108,19 +108,20 @@ namespace Reskin.Soundboard.Core.Pages
                     }
 
                     // Actions are matched by their localized text. On iOS only the favourites
-                    // option is offered, so only Cancel or favourites can match there.
+                    // option is offered, so only Cancel or favourites can match there. A sheet
+                    // dismissed by tapping outside it answers null, as Cancel does.
                     if (action == AppResource.AddToFavoritesText)
                     {
                         DataContainer.AddToFavorites(Convert.ToInt32(button.Id));
                         Firebase.LogEvent(button.SoundName, "AddedToFavorites", string.Empty);
                     }
-                    else if (action == "Cancel")
+                    else if (action == "Cancel" || action == null)
                     {
                         return;
                     }
                     else
                     {
-                        // Every answer other than favourites or Cancel falls through to here.
+                        // Every answer other than favourites, Cancel or a dismissal falls through here.
                         // Storage permission must be granted before the sound is written as a
                         // tone.
                         var status = await DependencyService.Get<IPermissions>().CheckPermissionStatusAsync(Enums.Permission.Storage);

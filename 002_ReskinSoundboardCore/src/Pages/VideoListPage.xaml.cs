@@ -91,9 +91,10 @@ namespace Reskin.Soundboard.Core.Pages
                         {
                             _canTap = false;
                             // Refreshes the shared data first, then rebuilds the list so it
-                            // reflects the new result.
+                            // reflects the new result; the rebuild is awaited, so its failures
+                            // reach the catch and _canTap stays false until the list is built.
                             await LiveCamDataHelper.GetLiveCamDataOnline();
-                            PopulateLiveCamList();
+                            await PopulateLiveCamList();
                         }
                         catch (Exception ex)
                         {
@@ -166,7 +167,7 @@ namespace Reskin.Soundboard.Core.Pages
             BindingContext = this;
         }
 
-        public async void PopulateLiveCamList()
+        public async Task PopulateLiveCamList()
         {
             // Fetches again only when the last call failed and nothing is cached, so an earlier
             // successful load is reused.

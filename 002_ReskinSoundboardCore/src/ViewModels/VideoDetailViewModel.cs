@@ -41,10 +41,9 @@ namespace Reskin.Soundboard.Core.ViewModels
 
             this.ZoomCreditsCount = UserSettings.ZoomCredits;
             // This keeps the count in step with later changes to UserSettings.ZoomCredits after
-            // construction.
-            UserSettings.ZoomCreditsChanged += () => {
-                this.ZoomCreditsCount = UserSettings.ZoomCredits;
-            };
+            // construction. It is listened to weakly, so the view model is let go with its page.
+            UserSettings.ListenToZoomCreditsChanged(this, viewModel =>
+                viewModel.ZoomCreditsCount = UserSettings.ZoomCredits);
         }
 
 

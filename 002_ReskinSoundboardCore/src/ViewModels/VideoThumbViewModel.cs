@@ -104,9 +104,9 @@ namespace Reskin.Soundboard.Core.ViewModels
             // in.
             this.IsFavorited = DataContainer.IsVideoFavorited(this.Id);
             this.ZoomCreditsCount = UserSettings.ZoomCredits;
-            UserSettings.ZoomCreditsChanged += () => {
-                this.ZoomCreditsCount = UserSettings.ZoomCredits;
-            };
+            // Listened to weakly, so the view model is let go with its list or page.
+            UserSettings.ListenToZoomCreditsChanged(this, viewModel =>
+                viewModel.ZoomCreditsCount = UserSettings.ZoomCredits);
         }
 
         /// <summary>

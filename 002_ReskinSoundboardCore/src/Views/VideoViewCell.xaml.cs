@@ -22,14 +22,15 @@ namespace Reskin.Soundboard.Core.Views
         protected override void OnBindingContextChanged()
         {
             // Cleared before the null check so a recycled cell never keeps showing the previous
-            // item's thumbnail.
+            // item's thumbnail. The base passes every new context on to the cell's views, so it
+            // runs before the null check.
             myImage.Source = null;
+            base.OnBindingContextChanged();
 
             if (VideoThumb == null)
                 return;
 
             myImage.Source = VideoThumb.ImageName;
-            base.OnBindingContextChanged();
         }
 
         /// <summary>
