@@ -178,7 +178,7 @@ namespace Reskin.Soundboard.Core.Data
         public static void VideoWatched(int id)
         {
             // Throws if no video has this id.
-            GlobalContainer.Videos.FirstOrDefault(v => v.Id == id).ViewCount = GlobalContainer.Videos.FirstOrDefault(v => v.Id == id).ViewCount + 1;
+            GlobalContainer.Videos.FirstOrDefault(v => v.Id == id).ViewCount++;
 
             // Reporting the view runs in the background and is not awaited, so its failure never
             // reaches the caller.

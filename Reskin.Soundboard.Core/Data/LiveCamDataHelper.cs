@@ -34,7 +34,7 @@ namespace Reskin.Soundboard.Core.Data
                     using (var httpClient = new HttpClient
                     {
                         DefaultRequestHeaders = { Host = new Uri("http://service.livecam.example/LiveCamApi").Host },
-                        Timeout = TimeSpan.FromMilliseconds(5000)
+                        Timeout = TimeSpan.FromMilliseconds(Settings.SERVICE_TIMEOUT_IN_MILISECONDS)
                     })
                     {
                         var data =
@@ -120,7 +120,7 @@ namespace Reskin.Soundboard.Core.Data
                     using (var httpClient = new HttpClient
                     {
                         DefaultRequestHeaders = { Host = new Uri("http://service.livecam.example/LiveCamApi").Host },
-                        Timeout = TimeSpan.FromMilliseconds(5000)
+                        Timeout = TimeSpan.FromMilliseconds(Settings.SERVICE_TIMEOUT_IN_MILISECONDS)
                     })
                     {
                         var data =

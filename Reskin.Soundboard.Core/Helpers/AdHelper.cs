@@ -19,7 +19,7 @@ namespace Reskin.Soundboard.Core.Helpers
             if (CrossMTAdmob.Current.IsInterstitialLoaded() == false)
             {
                 // Platformlara göre farklı ID'ler yüklüyoruz.
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     CrossMTAdmob.Current.LoadInterstitial(siteSettings.IOSAdMobInterstitialId); // IOS
                 }
@@ -38,7 +38,7 @@ namespace Reskin.Soundboard.Core.Helpers
             if (CrossMTAdmob.Current.IsRewardedVideoLoaded() == false)
             {
                 // Platformlara göre farklı ID'ler yüklüyoruz.
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     CrossMTAdmob.Current.LoadRewardedVideo(siteSettings.IOSAdMobRewardedId); // IOS
                 }

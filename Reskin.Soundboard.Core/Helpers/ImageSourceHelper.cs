@@ -24,7 +24,7 @@ namespace Reskin.Soundboard.Core.Helpers
             {
                 imageSource = new FileImageSource
                 {
-                    File = "nothumbnail.png"
+                    File = Settings.NO_THUMBNAIL_IMAGE_SOURCE
                 };
             }
 

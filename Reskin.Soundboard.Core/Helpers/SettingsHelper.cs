@@ -69,7 +69,7 @@ namespace Reskin.Soundboard.Core.Helpers
                 using (var httpClient = new HttpClient())
                 {
                     httpClient.DefaultRequestHeaders.Host = new Uri("http://service.settings.example/SettingsApi").Host;
-                    httpClient.Timeout = TimeSpan.FromMilliseconds(5000);
+                    httpClient.Timeout = TimeSpan.FromMilliseconds(Settings.SERVICE_TIMEOUT_IN_MILISECONDS);
 
                     settingsResult = await (await httpClient.GetAsync(url)).Content.ReadAsStringAsync();
                 }

@@ -46,12 +46,12 @@ namespace Reskin.Soundboard.Core.Helpers
             get { return CrossSettings.Current; }
         }
 
-        public static List<(Int32 cameraId, Int32 categoryId)> Favorites
+        public static List<(Int32 cameraId, Int32 likeId)> Favorites
         {
             get
             {
                 string result = AppSettings.GetValueOrDefault(favoritesKey, string.Empty);
-                return string.IsNullOrEmpty(result) ? new List<(Int32 cameraId, Int32 categoryId)>() : JsonConvert.DeserializeObject<List<(Int32 cameraId, Int32 categoryId)>>(result);
+                return string.IsNullOrEmpty(result) ? new List<(Int32 cameraId, Int32 likeId)>() : JsonConvert.DeserializeObject<List<(Int32 cameraId, Int32 likeId)>>(result);
             }
             set
             {

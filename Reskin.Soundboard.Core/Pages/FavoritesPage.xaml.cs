@@ -156,7 +156,7 @@ namespace Reskin.Soundboard.Core.Pages
             // Subscribed once for the page's lifetime, not per appearance, so toggling a favourite
             // in a cell rebuilds the list. The message name must match the one passed to each
             // VideoThumbViewModel.
-            MessagingCenter.Subscribe<Views.VideoViewCell, VideoThumbViewModel>(this, "FavoriteTapped", (sender, button) =>
+            MessagingCenter.Subscribe<Views.VideoViewCell, VideoThumbViewModel>(this, "FavoriteTapped", (sender, videoThumb) =>
              {
                  PopulateFavoritesList();
              });

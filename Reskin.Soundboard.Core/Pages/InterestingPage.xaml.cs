@@ -61,7 +61,7 @@ namespace Reskin.Soundboard.Core.Pages
         }
 
         private bool _canTap = true;
-        private int _totalVideoCountOfCategory;
+        private int _totalInterestingVideoCount;
         private const int PAGE_SIZE = 10;
 
         public InterestingPage()
@@ -118,7 +118,7 @@ namespace Reskin.Soundboard.Core.Pages
         {
             // The total is read once per rebuild. OnCanLoadMore compares against it, so it must be
             // set before the collection can ask to load more.
-            _totalVideoCountOfCategory = DataContainer.GetTotalCountOfInterestingVideos();
+            _totalInterestingVideoCount = DataContainer.GetTotalCountOfInterestingVideos();
 
             // A new collection is assigned on every rebuild, which replaces the list's items
             // instead of adding to them.
@@ -143,7 +143,7 @@ namespace Reskin.Soundboard.Core.Pages
                 {
                     // Paging stops once the loaded count reaches the total. If the total is 0,
                     // nothing more is ever requested.
-                    return MenuItemsSource.Count < _totalVideoCountOfCategory;
+                    return MenuItemsSource.Count < _totalInterestingVideoCount;
                 }
             };
 

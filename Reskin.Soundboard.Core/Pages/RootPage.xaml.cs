@@ -79,7 +79,7 @@ namespace Reskin.Soundboard.Core.Pages
                 // closing before Detail is replaced.
                 IsPresented = false;
 
-                if (Device.RuntimePlatform == "Android")
+                if (Device.RuntimePlatform == Device.Android)
                 {
                     await Task.Delay(300);
                 }

@@ -274,7 +274,7 @@ namespace Reskin.Soundboard.Core.Pages
             }
             
             var goToFavoritesItem = new ToolbarItem();
-            goToFavoritesItem.Icon = "emptyhearticon.png";
+            goToFavoritesItem.Icon = Settings.EMPTY_FAV_ICON_NAME;
             goToFavoritesItem.Command = GoToFavoritesCommand;
             ToolbarItems.Add(goToFavoritesItem);
 

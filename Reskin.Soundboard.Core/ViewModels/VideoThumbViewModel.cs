@@ -66,8 +66,8 @@ namespace Reskin.Soundboard.Core.ViewModels
                 // The list heart and the detail heart both follow the one flag and are raised
                 // together.
                 _isFavorited = value;
-                this.FavoriteImageSource = (_isFavorited) ? "fullhearticon.png" : "emptyhearticon.png";
-                this.FavoriteImageSourceDetail = (_isFavorited) ? "fullhearticondetail.png" : "emptyhearticondetail.png";
+                this.FavoriteImageSource = (_isFavorited) ? Settings.FULL_FAV_ICON_NAME : Settings.EMPTY_FAV_ICON_NAME;
+                this.FavoriteImageSourceDetail = (_isFavorited) ? Settings.FULL_FAV_ICON_NAME_DETAIL : Settings.EMPTY_FAV_ICON_NAME_DETAIL;
                 OnPropertyChanged("FavoriteImageSource");
                 OnPropertyChanged("FavoriteImageSourceDetail");
             }
@@ -91,15 +91,15 @@ namespace Reskin.Soundboard.Core.ViewModels
 
         public string ZoomCreditsCountText { get; set; }
 
-        public VideoThumbViewModel(VideoThumbModel button, string tappedMessage)
+        public VideoThumbViewModel(VideoThumbModel videoThumb, string tappedMessage)
         {
-            this.Id = button.Id;
-            this.Caption = button.Caption;
-            this.ImageName = button.ImageName;
-            this.VideoUri = button.VideoUri;
+            this.Id = videoThumb.Id;
+            this.Caption = videoThumb.Caption;
+            this.ImageName = videoThumb.ImageName;
+            this.VideoUri = videoThumb.VideoUri;
             this.TappedMessage = tappedMessage;
-            this.ViewCount = button.ViewCount;
-            this.LikeCount = button.LikeCount;
+            this.ViewCount = videoThumb.ViewCount;
+            this.LikeCount = videoThumb.LikeCount;
             // Favourite state is read from DataContainer rather than taken from the model passed
             // in.
             this.IsFavorited = DataContainer.IsVideoFavorited(this.Id);
